@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Pal
+{
+    public class UIData
+    {
+    }
+}
