@@ -71,7 +71,7 @@ namespace Pal
 
         private static readonly string DistributionAssetServer = "http://cdn.distribution.example/game/";
 
-        public static readonly string GameAssetServerURLRoot = DistributionAssetServer + "Android/v20161125/";
+        public static readonly string GameAssetServerURLRoot = System.Environment.GetEnvironmentVariable("PAL_ASSET_SERVER") ?? DistributionAssetServer + "Android/v20161125/";
 
         public static bool IsDistributionVersion
         {
@@ -79,5 +79,28 @@ namespace Pal
         }
 
         public static readonly string CSAssemblyURL = GameAssetServerURLRoot + CSAssemblyFolder;
+    }
+
+    public enum LanguageType
+    {
+        SimpleChinese,
+        TradChinese,
+        Korean,
+    }
+
+    public static class CrossPlatformAttribute
+    {
+        /// <summary>
+        /// false: the writable download folder; true: the bundles shipped inside the package.
+        /// </summary>
+        public static string BUNDLE_REAL_PATH(bool inPackage = false)
+        {
+            return (inPackage ? Application.streamingAssetsPath : Application.persistentDataPath) + "/";
+        }
+
+        public static string BUNDLE_FILE_URL(bool inPackage = false)
+        {
+            return "file://" + BUNDLE_REAL_PATH(inPackage);
+        }
     }
 }

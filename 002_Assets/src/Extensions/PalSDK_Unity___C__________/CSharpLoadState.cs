@@ -1,0 +1,13 @@
+namespace Pal
+{
+    public enum CSharpLoadState
+    {
+        None,
+        UpdateCSharpVersion,
+        UpdateCSharpAssetbundle,
+        SaveCSharpVersion,
+        LoadCSharp,
+        Successful,
+        Failed,
+    }
+}

@@ -1,0 +1,23 @@
+// The host's part, as the Unity player does it at start: create the launcher's GameObject with
+// Pal.GameLauncher and run frames until the game is entered (or the application quits).
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+	const int MaxFrames = 20000;
+
+	static int Main()
+	{
+		new GameObject("GameLauncher").AddComponent<Pal.GameLauncher>();
+		int frames = 0;
+		while (GameObject.Find(Pal.LauncherConst.GameMainEntryName) == null && !EngineLoop.QuitRequested && frames++ < MaxFrames)
+		{
+			EngineLoop.Step();
+			Thread.Sleep(1);
+		}
+		bool entered = GameObject.Find(Pal.LauncherConst.GameMainEntryName) != null;
+		System.Console.WriteLine(entered ? "example: the game was entered after " + frames + " frames." : "example: the game was not entered.");
+		return entered ? 0 : 1;
+	}
+}
