@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.m_Id = Interlocked.Increment(ref s_NextId); return o; }
 		public int GetInstanceID() { return m_Id; }
 		public override int GetHashCode() { return m_Id; }
-		public override bool Equals(object other) { var o = other as Object; return (other == null || o != null) && this == o; }
+		public override bool Equals(object other) { var o = other as Object; return ReferenceEquals(this, other) || (other == null || o != null) && this == o; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }

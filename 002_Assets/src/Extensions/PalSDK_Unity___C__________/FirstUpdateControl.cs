@@ -208,7 +208,7 @@ namespace Pal
             for (int i = 0; i < LauncherConst.CSharpDLLArray.Length; ++i)
             {
                 string dllName = LauncherConst.CSharpDLLArray[i];
-                _oldConfig.AssemblyMD5Dict[dllName] = clearAll ? String.Empty : _newConfig.AssemblyMD5Dict[dllName];
+                _oldConfig.RefreshValue(FirstConfigInfo.LabelAssembly, dllName, clearAll ? String.Empty : _newConfig.AssemblyMD5Dict[dllName]);
             }
 
             if (saveToFile)
