@@ -1,5 +1,5 @@
 // NGUI replacement (stand-in for the NGUI library): UIScrollView (moves its panel's content under the clip region and
-// keeps its scroll bars in step) and UIDragScrollView (hands drags on an item to the scroll view above it).
+// keeps its scroll bars in step) and UIDragScrollView (hands presses and drags on an item to the scroll view above it).
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
@@ -54,6 +54,13 @@ public class UIScrollView : MonoBehaviour
 		UpdateScrollbars(false);
 	}
 
+	public void Press(bool pressed)
+	{
+		if (!pressed) return;
+		mCalculatedBounds = false;
+		mShouldMove = shouldMove;
+	}
+
 	public void Drag(Vector2 delta)
 	{
 		if (!shouldMove) return;
@@ -89,6 +96,12 @@ public class UIScrollView : MonoBehaviour
 public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
+
+	void OnPress(bool pressed)
+	{
+		if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (enabled && scrollView != null) scrollView.Press(pressed);
+	}
 
 	void OnDrag(Vector2 delta)
 	{

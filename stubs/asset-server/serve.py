@@ -3,7 +3,7 @@
 # engine stand-in's bundle format (a zip archive, one entry per asset) and serves them over HTTP on 127.0.0.1.
 # A source a/b.ext becomes the bundle a/b.assetbundle (a source with no extension keeps its name);
 # each name in the first config's "Assembly" becomes assembly/<name>.assetbundle holding the .NET assembly given.
-import argparse, functools, glob, http.server, json, os, sys, tempfile, zipfile
+import argparse, functools, glob, http.server, json, os, shutil, sys, tempfile, zipfile
 
 here = os.path.dirname(os.path.abspath(__file__))
 
@@ -42,7 +42,8 @@ def main():
     assembly = a.assembly or next(iter(glob.glob(os.path.join(here, '..', 'LitJson', 'bin', '*', '*', 'LitJson.dll'))), None)
     if not assembly:
         sys.exit('asset server: no assembly to ship; build the solution first or pass --assembly')
-    out = tempfile.mkdtemp(prefix='pal-asset-server-')
+    out = os.path.join(tempfile.gettempdir(), 'pal-asset-server-%d' % a.port)
+    shutil.rmtree(out, ignore_errors=True)
     pack(a.sources, out, assembly)
     server = Server(('127.0.0.1', a.port), functools.partial(http.server.SimpleHTTPRequestHandler, directory=out))
     print('asset server: serving http://127.0.0.1:%d/' % server.server_address[1], flush=True)

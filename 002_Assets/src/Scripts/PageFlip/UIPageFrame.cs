@@ -634,6 +634,7 @@ public class UIPageFrame : MonoBehaviour {
 	{
 		this._CenterPage.ResetToOriPos();
 		this._BufferPage.ResetToOriPos();
+		this.pageUtil.MoveTotal = 0;
 	}
 	
 	protected virtual void MoveToTargetPos()
