@@ -11,11 +11,16 @@ static class Program
 	{
 		new GameObject("GameLauncher").AddComponent<Pal.GameLauncher>();
 		int frames = 0;
+		string screen = "";
 		while (GameObject.Find(Pal.LauncherConst.GameMainEntryName) == null && !EngineLoop.QuitRequested && frames++ < MaxFrames)
 		{
+			GameObject ui = GameObject.Find(Pal.LauncherConst.UICamRoot2DName);
+			if (ui != null && ui.GetComponentInChildren<UILabel>() != null)
+				screen = string.Join(" | ", System.Array.ConvertAll(ui.GetComponentsInChildren<UILabel>(), l => l.name + ": " + l.text));
 			EngineLoop.Step();
 			Thread.Sleep(1);
 		}
+		System.Console.WriteLine("example: the last screen of the launcher showed " + screen);
 		bool entered = GameObject.Find(Pal.LauncherConst.GameMainEntryName) != null;
 		System.Console.WriteLine(entered ? "example: the game was entered after " + frames + " frames." : "example: the game was not entered.");
 		return entered ? 0 : 1;
