@@ -15,8 +15,9 @@ static class Program
 		while (GameObject.Find(Pal.LauncherConst.GameMainEntryName) == null && !EngineLoop.QuitRequested && frames++ < MaxFrames)
 		{
 			GameObject ui = GameObject.Find(Pal.LauncherConst.UICamRoot2DName);
-			if (ui != null && ui.GetComponentInChildren<UILabel>() != null)
-				screen = string.Join(" | ", System.Array.ConvertAll(ui.GetComponentsInChildren<UILabel>(), l => l.name + ": " + l.text));
+			UILabel[] labels = ui != null ? ui.GetComponentsInChildren<UILabel>() : new UILabel[0];
+			if (labels.Length > 0)
+				screen = string.Join(" | ", System.Array.ConvertAll(labels, l => l.name + ": " + l.text));
 			EngineLoop.Step();
 			Thread.Sleep(1);
 		}
