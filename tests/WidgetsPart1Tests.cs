@@ -290,6 +290,27 @@ namespace Pal.Tests
 			Assert.Equal("0@0 1@-100 2@-200", Rows(grid));
 		}
 
+		[Fact]
+		public void LoopingListKeepsTheRowsInViewWhenDraggedBackLessThanACellAndPulledPastAnEnd()
+		{
+			UIScrollListGrid grid = LoopingList(100);
+			var list = grid.GetComponentInParent<UIScrollList>();
+			DragList(grid, 150f);
+			DragList(grid, -90f);
+			Assert.Equal("0@0 1@-100 2@-200 3@-300 4@-400", Rows(grid));
+			DragList(grid, -160f);
+			DragList(grid, 130f);
+			Assert.Equal(30f, list.transform.localPosition.y);
+			Assert.Equal("0@0 1@-100 2@-200 3@-300 4@-400", Rows(grid));
+
+			DragList(grid, -30f);
+			list.MoveRelative(99);
+			DragList(grid, 150f);
+			DragList(grid, -180f);
+			Assert.Equal(9570f, list.transform.localPosition.y);
+			Assert.Equal("95@-9500 96@-9600 97@-9700 98@-9800 99@-9900", Rows(grid));
+		}
+
 		// A tab bar as the game has it: the frame and its first tab (background, a check mark and a label, keyed in a view model).
 		static UITabFrame TabBar(List<string> changes)
 		{

@@ -87,11 +87,11 @@ namespace Pal{
 				listGrid=GetComponentInChildren<UIScrollListGrid>();
 			}
 			moveOffsets+=relative.y;
-			while(moveOffsets>listGrid.cellHeight){
+			while(moveOffsets>listGrid.cellHeight&&listGrid.EndItemIndex<listGrid.ItemCount){
 				listGrid.ItemAddOne();
 				moveOffsets-=listGrid.cellHeight;
 			}
-			while(moveOffsets<-listGrid.cellHeight){
+			while(moveOffsets<0&&listGrid.HeadIndex>0){
 				listGrid.ItemMinusOne();
 				moveOffsets+=listGrid.cellHeight;
 			}
