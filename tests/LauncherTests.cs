@@ -79,13 +79,32 @@ namespace Pal.Tests
 			}
 		}
 
+		[Fact]
+		public void ARisingVersionNoDownloadsEverythingAgainAndEntersTheGame()
+		{
+			using (var server = new AssetServer())
+			{
+				Assert.True(RunLauncher());
+				int all = Count("download assetbundle from");
+				string config = Path.Combine(server.Sources, "firstdownloadconfig.json");
+				File.WriteAllText(config, File.ReadAllText(config).Replace("\"VersionNo\": \"0.6.0.0\"", "\"VersionNo\": \"0.7.0.0\""));
+				server.Restart();
+
+				Assert.True(RunLauncher());
+				Assert.Equal(all, Count("download assetbundle from"));
+				Assert.Contains("0.7.0.0", File.ReadAllText(Saved("firstdownloadconfig.txt")));
+				Assert.True(RunLauncher());
+				Assert.Equal(1, Count("download assetbundle from"));
+			}
+		}
+
 		[Theory]
 		[InlineData(null, true, true, true, true)]
 		[InlineData("", false, false, false, false)]
 		[InlineData("\"palmain\": \"other\"", true, false, false, false)]
 		[InlineData("\"version\": \"other\"", false, true, false, false)]
 		[InlineData("\"config\": \"other\"", false, false, true, false)]
-		[InlineData("\"VersionNo\": \"0.5.9.0\"", false, false, false, true)]
+		[InlineData("\"VersionNo\": \"0.5.9.0\"", true, true, true, true)]
 		[InlineData("\"VersionNo\": \"0.6.1.0\"", false, false, false, false)]
 		public void FirstConfigDecidesWhatToUpdate(string localChange, bool assembly, bool gameAB, bool serverConfig, bool apk)
 		{

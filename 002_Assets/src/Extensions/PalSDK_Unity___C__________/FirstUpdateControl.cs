@@ -185,6 +185,7 @@ namespace Pal
                         if (toNo > fromNo)
                         {
                             needUpdateApk = true;
+                            ForceUpdateAll();
                             break;
                         }
                     }
