@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public partial class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient s_Http = new HttpClient();
+		static readonly HttpClient s_Http = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		volatile bool m_Done;
 		volatile float m_Progress;
