@@ -160,17 +160,43 @@ namespace Pal.Tests
 		}
 
 		[Fact]
-		public void ABundleTheServerLacksFailsWithoutRetrying()
+		public void ABundleTheServerLacksFailsWithoutRetryingAndAnotherErrorAfterFiveRetries()
 		{
+			var downloader = new GameObject("Downloader").AddComponent<AssetbundleDownloader>();
 			using (new AssetServer())
 			{
-				var downloader = new GameObject("Downloader").AddComponent<AssetbundleDownloader>();
 				downloader.SetDownloadParams("nosuch", ABSaveMode.ToFile);
 				EngineLoop.RunUntil(() => downloader.IsDownloadFailed, 2000);
 
 				Assert.True(downloader.IsDownloadFailed);
 				Assert.True(Logged("assetbundle with error 404 Not Found"));
 				Assert.Equal(1, Count("download assetbundle from"));
+			}
+
+			downloader.Reset();
+			downloader.SetDownloadParams("lua/main", ABSaveMode.ToFile);
+			EngineLoop.RunUntil(() => downloader.IsDownloadFailed, 2000);
+			Assert.True(downloader.IsDownloadFailed);
+			Assert.True(Logged("Connection refused"));
+			Assert.Equal(1 + 6, Count("download assetbundle from"));
+		}
+
+		[Fact]
+		public void AFailedBundleStopsTheLauncherWithoutSavingTheVersionFileSoTheNextStartDownloadsIt()
+		{
+			using (var server = new AssetServer())
+			{
+				File.AppendAllText(Path.Combine(server.Sources, "version.txt"), "uilate$ui/late$201612010000$1$1$10\n");
+				server.Restart();
+				Assert.False(RunLauncher());
+				Assert.True(Logged("ui/late.assetbundle assetbundle with error 404 Not Found"));
+				Assert.False(File.Exists(Saved("version.assetbundle")));
+
+				File.WriteAllText(Path.Combine(server.Sources, "ui/late.txt"), "late");
+				server.Restart();
+				Assert.True(RunLauncher());
+				Assert.True(File.Exists(Saved("ui/late.assetbundle")));
+				Assert.True(File.Exists(Saved("version.assetbundle")));
 			}
 		}
 

@@ -211,7 +211,7 @@ namespace Pal.Tests
 		}
 
 		// A looping list as the game has it: a clipped vertical scroll view showing four rows, a grid and an item template.
-		static UIScrollListGrid LoopingList(int count)
+		static UIScrollListGrid LoopingList(int count, int perLine = 0)
 		{
 			GameObject view = Node("ScrollView", null, typeof(UIPanel), typeof(UIScrollList));
 			var panel = view.GetComponent<UIPanel>();
@@ -221,6 +221,7 @@ namespace Pal.Tests
 			var grid = Node("Grid", view, typeof(UIScrollListGrid)).GetComponent<UIGrid>();
 			grid.arrangement = UIGrid.Arrangement.Vertical;
 			grid.cellWidth = 300f; grid.cellHeight = 100f;
+			grid.maxPerLine = perLine;
 			GameObject item = Node("Item", view, typeof(UIDisplay), typeof(UIDragScrollView));
 			Sized<UISprite>(item, 280, 90);
 			item.SetActive(false);
@@ -288,6 +289,12 @@ namespace Pal.Tests
 			list.MoveRelative(2);
 			Assert.Equal(Vector3.zero, list.transform.localPosition);
 			Assert.Equal("0@0 1@-100 2@-200", Rows(grid));
+
+			EngineLoop.Reset();
+			grid = LoopingList(6, 2);
+			list = grid.GetComponentInParent<UIScrollList>();
+			list.MoveRelative(4);
+			Assert.Equal(Vector3.zero, list.transform.localPosition);
 		}
 
 		[Fact]

@@ -117,6 +117,7 @@ namespace Pal.Tests
 			Key(popup, KeyCode.UpArrow);
 			Assert.Equal("Shield", popup.value);
 
+			UICamera.currentTouch.pressed = null;
 			Key(popup, KeyCode.Escape);
 			Frames(6);
 			Assert.Null(scroll.transform.Find("Drop-down List"));

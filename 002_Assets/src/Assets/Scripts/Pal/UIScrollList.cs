@@ -59,7 +59,7 @@ namespace Pal{
 			if(listGrid.uiGrid.arrangement==UIGrid.Arrangement.Vertical){
 				lineCountPerView=GetComponent<UIPanel>().GetViewSize().y/listGrid.cellHeight;
 				int count=listGrid.ItemCount;
-				if(count<lineCountPerView){
+				if(listGrid.ItemLineCount<lineCountPerView){
 					return ;
 				}
 				index/=listGrid.CountPerLine;
@@ -69,7 +69,7 @@ namespace Pal{
 			}else{
 				lineCountPerView=GetComponent<UIPanel>().GetViewSize().y/listGrid.cellWidth;
 				int count=listGrid.ItemCount;
-				if(count<lineCountPerView){
+				if(listGrid.ItemLineCount<lineCountPerView){
 					return ;
 				}
 				index/=listGrid.CountPerLine;

@@ -314,7 +314,7 @@ public class UIPopupListEx : UIPopupList
 	{ 
 		if (!isSelected && mChildEx != null)
 		{
-			if (judgeIfChild && mLabelIdx.ContainsKey(UICamera.currentTouch.pressed))
+			if (judgeIfChild && UICamera.currentTouch.pressed != null && mLabelIdx.ContainsKey(UICamera.currentTouch.pressed))
 			{
 				return;
 			}

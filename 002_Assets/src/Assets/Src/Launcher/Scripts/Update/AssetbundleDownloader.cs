@@ -179,7 +179,8 @@ namespace Pal
                             }
                             else
                             {
-                                 _currState = DownloadState.ReadyToDownload;
+                                 _tryRedownloadTime--;
+                                 _currState = _tryRedownloadTime < 0 ? DownloadState.Failed : DownloadState.ReadyToDownload;
                             }
                             break;
                         }
@@ -318,10 +319,10 @@ namespace Pal
                 Debug.LogError("DownloadWithHttpWebRequestMode error! download url is :" + _downloadUrl);
                 yield break;
             }
+            byte[] data = new byte[length];
+            ReadDataFormStream(oStream, data);
             if (_currState == DownloadState.Success)
             {
-                byte[] data = new byte[length];
-                ReadDataFormStream(oStream, data);
                 oStream.Close();
                 oStream = null;
 
@@ -370,15 +371,22 @@ namespace Pal
         {
             int readLen = 0;
             int totalLen = data.Length;
-            while (readLen < totalLen)
+            try
             {
-                int curRead = stream.Read(data, readLen, totalLen - readLen);
-                readLen += curRead;
-                if (curRead <= 0)
-                    break;
+                while (readLen < totalLen)
+                {
+                    int curRead = stream.Read(data, readLen, totalLen - readLen);
+                    readLen += curRead;
+                    if (curRead <= 0)
+                        break;
+                }
+            }
+            catch (IOException)     //-----the connection dropped before the end.
+            {
             }
             if (readLen != totalLen)
             {
+                _currState = DownloadState.Failed;
                 Debug.LogError(string.Format("---->read length error: readLen:{0}  totalLen:{1}", readLen, totalLen));
             }
         }

@@ -19,6 +19,7 @@ namespace Pal
         private List<AssetbundleDownloader> _abDownloaderList = new List<AssetbundleDownloader>();
         private int _totalUpdateABCount = 0;
         private int _finishedDownloadABCount = 0;
+        private int _failedDownloadABCount = 0;
         private Queue<string> _allNeedUpdateABQueue;
         private int _abUpdateTotalSize = 0;
         private string _assetServerUrlRoot = LauncherConst.GameAssetServerURLRoot;
@@ -55,7 +56,7 @@ namespace Pal
             _allNeedUpdateABQueue = new Queue<string>();
             _abUpdateTotalSize = 0;
 
-            _bundleVersionLocalPath = CrossPlatformAttribute.BUNDLE_FILE_URL() + LauncherConst.BundleVersionFile;
+            _bundleVersionLocalPath = CrossPlatformAttribute.BUNDLE_REAL_PATH() + LauncherConst.BundleVersionFile;
         }
 
         void Start()
@@ -79,7 +80,7 @@ namespace Pal
                     }
                     break;
                 case ABUpdateState.CheckNetworkType:
-                    if (NetworkType.CheckNetworkType() == NetType.WIFI)
+                    if (NetworkType.CheckNetworkType() != NetType.None)
                          ChangeState(ABUpdateState.UpdateVersionFile);
                     else
                     {
@@ -174,6 +175,8 @@ namespace Pal
         private void UpdateDownloadVersionFile()
         {
             AssetbundleDownloader abDownloader = _abDownloaderList[0];
+            if (abDownloader.IsDownloadFailed || _abDownloaderList[1].IsDownloadFailed)
+                ChangeState(ABUpdateState.Failed);
             if (!abDownloader.IsDownloadOK) return;
             if (!_abDownloaderList[1].IsDownloadOK) return;     //-----wait for manifest download ok.
             _versionAB = abDownloader.ABInMemory;
@@ -335,6 +338,8 @@ namespace Pal
                 if (abDownloader.IsDownloadOK || abDownloader.IsDownloadFailed)
                 {
                     _finishedDownloadABCount++;
+                    if (abDownloader.IsDownloadFailed)
+                        _failedDownloadABCount++;
                     if (_allNeedUpdateABQueue.Count <= 0)
                     {
                         _abDownloaderList.Remove(abDownloader);
@@ -352,7 +357,8 @@ namespace Pal
             if (_abDownloaderList.Count > 1)
                 return;
             abDownloader = _abDownloaderList[0];
-            SaveVersionControlFile(_versionABBytes);
+            if (_failedDownloadABCount == 0)    //-----a failed bundle must be downloaded again next time.
+                SaveVersionControlFile(_versionABBytes);
             _versionABBytes = null;
             abDownloader.Reset();
             GameObject.Destroy(_abDownloaderList[0]);//first is not abDownloader, and when you try to destroy, just do it and forget it
@@ -364,7 +370,7 @@ namespace Pal
                 _versionAB.Unload(true);
                 _versionAB = null;
             }
-            ChangeState(ABUpdateState.Successful);
+            ChangeState(_failedDownloadABCount == 0 ? ABUpdateState.Successful : ABUpdateState.Failed);
         }
         /// <summary>
         /// get the update progress from ABDownloader
