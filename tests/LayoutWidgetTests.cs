@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Pal.Tests
 {
-	public class WidgetsPart1Tests : EngineTest
+	public class LayoutWidgetTests : EngineTest
 	{
 		// A node of a panel; a root starts inactive, so that its fields are set before Awake, as a prefab's are.
 		static GameObject Node(string name, GameObject parent, params Type[] types)

@@ -7,7 +7,7 @@ using Xunit;
 namespace Pal.Tests
 {
 	// Small NGUI scenes: a UI root (layer 5, 720 pixels high) with its orthographic UI camera, widgets built under it.
-	public class WidgetsPart2Tests : EngineTest
+	public class DisplayWidgetTests : EngineTest
 	{
 		const int UILayer = 5;
 
