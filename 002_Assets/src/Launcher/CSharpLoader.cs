@@ -321,8 +321,8 @@ namespace Pal
                 // 检查加载的结果
                 try
                 {
-                    System.Type[] allMethods = assem.ABLoader.MainAssembly.GetTypes();
-                    Debug.Log("  ----------> CheckAllLoadedAssembly: " + assem.Name + " has total " + allMethods.Length + " methods. load successfully.");
+                    System.Type[] allTypes = assem.ABLoader.MainAssembly.GetTypes();
+                    Debug.Log("  ----------> CheckAllLoadedAssembly: " + assem.Name + " has total " + allTypes.Length + " methods. load successfully.");
                 }
                 catch (Exception ex)
                 {

@@ -13,7 +13,7 @@ namespace Pal{
 		
 		private GameObject	_gameScriptGo;
 		private float		_curLoadingRatio;
-        private float       _curLoadingRatio_0;    //cached ratio between in step.
+        private float       _stepStartLoadingRatio;    //cached ratio between in step.
 		private CSharpLoader	_csharpLoader;
 
 		private FirstUpdateControl _firstUpdateCtrl;
@@ -28,7 +28,7 @@ namespace Pal{
 			SDK.AndroidSdkGameObject.Instance.Init ();
 			_curStep = LauncherStep.None;
 			_curLoadingRatio = 0.0f;
-            _curLoadingRatio_0 = 0.0f;
+            _stepStartLoadingRatio = 0.0f;
 		}
 
 		// Use this for initialization
@@ -107,7 +107,7 @@ namespace Pal{
 					_firstUpdateCtrl.RefreshAll(true);
 				}
 				_finishedCurStep = false;
-				_curLoadingRatio_0 = _curLoadingRatio;
+				_stepStartLoadingRatio = _curLoadingRatio;
 				Debug.Log (" GameLauncher: now go to next step: " + _curStep + ".");
 			}
 		}
@@ -175,7 +175,7 @@ namespace Pal{
 					SetLoadingUpdateContent("update cs code.");
 					_finishedCurStep = true;
 				} else {
-					if(Mathf.Abs(_curLoadingRatio - _curLoadingRatio_0) < 0.1f) {
+					if(Mathf.Abs(_curLoadingRatio - _stepStartLoadingRatio) < 0.1f) {
 						_curLoadingRatio += 0.002f;
 						SetLauncherLoadingProgressRatio(_curLoadingRatio);
 					}
@@ -193,7 +193,7 @@ namespace Pal{
 				} else {
 					float ratio = 0.0f;
 					if(_abUpdater.AssetbundleUpdateRatio(out ratio)) {
-					   _curLoadingRatio = _curLoadingRatio_0 + 0.6f * ratio;
+					   _curLoadingRatio = _stepStartLoadingRatio + 0.6f * ratio;
 						SetLauncherLoadingProgressRatio(_curLoadingRatio);
 					}
 				}

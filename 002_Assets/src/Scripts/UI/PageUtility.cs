@@ -161,27 +161,27 @@ namespace Pal
             }
         }
 
-        public UIPageFrame.Page GetPageDir(float tmpValue)
+        public UIPageFrame.Page GetPageDir(float moveTotal)
         {
             UIPageFrame.Page dir = UIPageFrame.Page.current;
             switch (arrangment)
             {
                 case UIGrid.Arrangement.Horizontal:
-                    if (tmpValue > 0f)
+                    if (moveTotal > 0f)
                     {
                         dir = UIPageFrame.Page.minus;
                     }
-                    else if (tmpValue < 0f)
+                    else if (moveTotal < 0f)
                     {
                         dir = UIPageFrame.Page.plus;
                     }
                     break;
                 case UIGrid.Arrangement.Vertical:
-                    if (tmpValue > 0f)
+                    if (moveTotal > 0f)
                     {
                         dir = UIPageFrame.Page.plus;
                     }
-                    else if (tmpValue < 0f)
+                    else if (moveTotal < 0f)
                     {
                         dir = UIPageFrame.Page.minus;
                     }

@@ -133,15 +133,15 @@ namespace Pal {
 		    {
 		        if(isDrag){//选中中间的项，并且停止滚动
 
-					float chooseItem=childrenItem[0].transform.localPosition.x;
+					float chooseItemX=childrenItem[0].transform.localPosition.x;
 		            //选中的最小元素
 		            int chooseIndex = 0;
 
 		            for (int i = 1; i < childrenItem.Count; i++)
 		            {
-		                if (Mathf.Abs(childrenItem[i].transform.localPosition.x) < Mathf.Abs(chooseItem))
+		                if (Mathf.Abs(childrenItem[i].transform.localPosition.x) < Mathf.Abs(chooseItemX))
 		                {
-		                    chooseItem=childrenItem[i].transform.localPosition.x;
+		                    chooseItemX=childrenItem[i].transform.localPosition.x;
 		                    chooseIndex = i;
 		                }
 		            }
@@ -151,7 +151,7 @@ namespace Pal {
 							m_onCurIndexChange(currentIndex);
 						}
 		           	}
-		            MoveItem(new Vector3(-chooseItem, 0, 0));
+		            MoveItem(new Vector3(-chooseItemX, 0, 0));
 					TweenItem();
 		                
 		        }

@@ -426,19 +426,19 @@ public class HUDText : MonoBehaviour
 		if (offsets.Length < 1 || alphas.Length < 1 || scales.Length < 1)
 			return;
 		
-		float fo = offsets[offsets.Length - 1].time;
-		float fa = alphas[alphas.Length - 1].time;
-		float fs = scales[scales.Length - 1].time;
-		float f0 = Mathf.Max(fs, Mathf.Max(fo, fa));
+		float offsetEnd = offsets[offsets.Length - 1].time;
+		float alphaEnd = alphas[alphas.Length - 1].time;
+		float scaleEnd = scales[scales.Length - 1].time;
+		float totalEnd = Mathf.Max(scaleEnd, Mathf.Max(offsetEnd, alphaEnd));
 		
 		int index = mList.Count;
 		
 		while (index > 0)
 		{
 			Entry ent = mList[--index];
-			float alpha = rt - ent.movementStart;
-			ent.offset = offsetCurve.Evaluate(alpha);
-			ent.label.alpha = alphaCurve.Evaluate(alpha);
+			float elapsed = rt - ent.movementStart;
+			ent.offset = offsetCurve.Evaluate(elapsed);
+			ent.label.alpha = alphaCurve.Evaluate(elapsed);
 			if(ent.backGround != null){
 				ent.BackGroundAlpha = ent.label.alpha;
 			}
@@ -448,7 +448,7 @@ public class HUDText : MonoBehaviour
 			if(ent.backGround != null){
 				ent.backGround.transform.localScale = ent.label.cachedTransform.localScale;
 			}
-			if (alpha > f0)
+			if (elapsed > totalEnd)
 			{
 				Delete(ent);
 			}

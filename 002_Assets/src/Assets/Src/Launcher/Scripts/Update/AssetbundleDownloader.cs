@@ -13,7 +13,7 @@ namespace Pal
         private const float MaxDownloadingTimeOut = 5.0f;
         private float _currTimeStamp;
         private float _startTimeStamp;
-        private float _currTimeStamp2;
+        private float _updateTimeStamp;
         private const int MaxTryRedownloadTime = 5;
         private int _tryRedownloadTime = MaxTryRedownloadTime;
         // download data .
@@ -45,7 +45,7 @@ namespace Pal
             _currState = DownloadState.None;
             _startTimeStamp = 0.0f;
             _currTimeStamp = 0.0f;
-            _currTimeStamp2 = 0.0f;
+            _updateTimeStamp = 0.0f;
             _tryRedownloadTime = MaxTryRedownloadTime;
             _abContent = null;
             if (_downloaderCoroutine != null)
@@ -105,7 +105,7 @@ namespace Pal
                     _startTimeStamp = Time.realtimeSinceStartup;
                     _currTimeStamp = _startTimeStamp;
                     //-----note, when the network is not deal, the coroutine can't run, freeze now.
-                    _currTimeStamp2 = _startTimeStamp;
+                    _updateTimeStamp = _startTimeStamp;
                     if (_downloaderCoroutine != null)
                         StopCoroutine(_downloaderCoroutine);
                     _downloaderCoroutine = null;
@@ -126,8 +126,8 @@ namespace Pal
 
         private void UpdateDownloading()
         {
-            _currTimeStamp2 = Time.realtimeSinceStartup;
-            if (_currTimeStamp2 - _startTimeStamp > _maxTimeOut + 0.5f)//---this means auguments which for startcoroutine freezed, and skip
+            _updateTimeStamp = Time.realtimeSinceStartup;
+            if (_updateTimeStamp - _startTimeStamp > _maxTimeOut + 0.5f)//---this means auguments which for startcoroutine freezed, and skip
             {
                 _tryRedownloadTime--;
                 _maxTimeOut = Mathf.Min(_maxTimeOut * 2, 500);
@@ -141,7 +141,7 @@ namespace Pal
                 else
                 {
                     _currState = DownloadState.ReadyToDownload;
-                    Debug.LogWarning(string.Format(" UpdateDownloading: download assetbundle : {0} failed! and try again. used time {1} sec, left try {2}  times.", _downloadUrl, _currTimeStamp2 - _startTimeStamp, _tryRedownloadTime));
+                    Debug.LogWarning(string.Format(" UpdateDownloading: download assetbundle : {0} failed! and try again. used time {1} sec, left try {2}  times.", _downloadUrl, _updateTimeStamp - _startTimeStamp, _tryRedownloadTime));
                 }
             }
         }

@@ -11,7 +11,7 @@ namespace Pal
         private ABUpdateState _currState;
         private AssetBundle _versionAB;
         private byte[] _versionABBytes = null;
-        private Dictionary<string, VersionControlElement> _latestABCacheID;
+        private Dictionary<string, VersionControlElement> _latestABCacheDict;
         private string _bundleVersionLocalPath = null;
         private FirstUpdateControl _firstUpdateCtrl = null;
         private GameObject _abUpdateRootGo = null;
@@ -28,7 +28,7 @@ namespace Pal
         private const float MaxDownloadTimeout = 30.0f;
         // the property, api writes here
         public bool IsFinished { get { return _currState == ABUpdateState.Successful; } }
-        public Dictionary<string, VersionControlElement> LatestABCacheDict { get { return _latestABCacheID; } }
+        public Dictionary<string, VersionControlElement> LatestABCacheDict { get { return _latestABCacheDict; } }
         public FirstUpdateControl FirstUpdateCtrl { set { _firstUpdateCtrl = value; } }
         void Awake()
         {
@@ -50,7 +50,7 @@ namespace Pal
             _abDownloaderList.Clear();
 
             Debug.Log("-------------Game Asset Server Url is ---------------" + _assetServerUrlRoot);
-            _latestABCacheID = new Dictionary<string, VersionControlElement>();
+            _latestABCacheDict = new Dictionary<string, VersionControlElement>();
             _totalUpdateABCount = 0;
             _finishedDownloadABCount = 0;
             _allNeedUpdateABQueue = new Queue<string>();
@@ -195,7 +195,7 @@ namespace Pal
         /// <returns>The need update assets.</returns>
         private IEnumerator CalcNeedUpdateAssets()
         {
-            ParseVersionFile(_versionAB, ref _latestABCacheID);
+            ParseVersionFile(_versionAB, ref _latestABCacheDict);
             Debug.Log(" CalcNeedUpdateAssets: unload " + _versionAB.name + " with Unload(true)");
             _versionAB.Unload(true);
             _versionAB = null;
@@ -235,7 +235,7 @@ namespace Pal
                 ab.Unload(true);
                 localBundleVersionWWW.Dispose();
                 localBundleVersionWWW = null;
-                foreach (KeyValuePair<string, VersionControlElement> kvp in _latestABCacheID)
+                foreach (KeyValuePair<string, VersionControlElement> kvp in _latestABCacheDict)
                 {
                     if (!localBundle.ContainsKey(kvp.Key))
                     {
@@ -259,12 +259,12 @@ namespace Pal
             if (_currState == ABUpdateState.Failed)
             {
                 Debug.LogWarning(" CalcNeedUpdateAssets: doesnt exist " + localVersionPath + ", so need update all assetbundles from game asset server.");
-                foreach (KeyValuePair<string, VersionControlElement> kvp in _latestABCacheID)
+                foreach (KeyValuePair<string, VersionControlElement> kvp in _latestABCacheDict)
                 {
                     kvp.Value.IsNeedUpdate = true;
                     Debug.LogWarning(" -----> CalcNeedUpdateAssets: add all ab to update list, now add [" + kvp.Value.ExportRelativePath + "], [" + kvp.Value.TimeStamp + "]. ");
                 }
-                Debug.Log(" -----> CalcNeedUpdateAssets: add total[" + _latestABCacheID.Count + "] to update list. ");
+                Debug.Log(" -----> CalcNeedUpdateAssets: add total[" + _latestABCacheDict.Count + "] to update list. ");
                 ChangeState(ABUpdateState.ABUpdateWarning);
             }
         }
@@ -299,8 +299,8 @@ namespace Pal
         /// </summary>
         private void InitABDownloader()
         {
-            AssetbundleDownloader abTemplate = null;
-            foreach (KeyValuePair<string, VersionControlElement> curVCE in _latestABCacheID)
+            AssetbundleDownloader abDownloader = null;
+            foreach (KeyValuePair<string, VersionControlElement> curVCE in _latestABCacheDict)
             {
                 if (curVCE.Value.IsNeedUpdate == true)
                 {
@@ -312,9 +312,9 @@ namespace Pal
                     _totalUpdateABCount++;
                     if (_abDownloaderList.Count < MaxABDownloaders)
                     {
-                        abTemplate = _abUpdateRootGo.AddComponent<AssetbundleDownloader>();
-                        abTemplate.SetDownloadParams(curVCE.Value.ExportRelativePath, ABSaveMode.ToFile, timeOut: MaxDownloadTimeout);
-                        _abDownloaderList.Add(abTemplate);
+                        abDownloader = _abUpdateRootGo.AddComponent<AssetbundleDownloader>();
+                        abDownloader.SetDownloadParams(curVCE.Value.ExportRelativePath, ABSaveMode.ToFile, timeOut: MaxDownloadTimeout);
+                        _abDownloaderList.Add(abDownloader);
                     }
                     else
                     {
@@ -350,7 +350,7 @@ namespace Pal
                         // updated whatever, switch to next bundle file and download it.
                         abDownloader.Reset();
                         string cid = _allNeedUpdateABQueue.Dequeue();
-                        abDownloader.SetDownloadParams(_latestABCacheID[cid].ExportRelativePath, saveMode: ABSaveMode.ToFile, timeOut: MaxDownloadTimeout);
+                        abDownloader.SetDownloadParams(_latestABCacheDict[cid].ExportRelativePath, saveMode: ABSaveMode.ToFile, timeOut: MaxDownloadTimeout);
                     }
                 }
             }
@@ -393,7 +393,7 @@ namespace Pal
         private int CalcABUpdateTotalSize()
         {
             int totalSize = 0;
-            foreach (KeyValuePair<string, VersionControlElement> curVCE in _latestABCacheID)
+            foreach (KeyValuePair<string, VersionControlElement> curVCE in _latestABCacheDict)
             {
                 if (curVCE.Value.IsNeedUpdate == true)
                 {
