@@ -49,8 +49,7 @@ namespace Pal
             for (int i = 0; i < LauncherConst.CSharpDLLArray.Length; ++i)
             {
                 string name = LauncherConst.CSharpDLLArray[i];
-                AssemblyAssetbundle aa = new AssemblyAssetbundle(name);
-                _allAssemblyDict.Add(name, aa);
+                _allAssemblyDict.Add(name, new AssemblyAssetbundle(name));
             }
         }
 
@@ -181,12 +180,7 @@ namespace Pal
             {
                 AssetbundleDownloader abDownloader = gameObject.AddComponent<AssetbundleDownloader>();
 
-                abDownloader.SetDownloadParams((LauncherConst.CSAssemblyFolder + _updateOrderList[i]),
-                    ABSaveMode.ToFile,
-                    true,
-                    5f
-                    ,null
-                );
+                abDownloader.SetDownloadParams((LauncherConst.CSAssemblyFolder + _updateOrderList[i]), ABSaveMode.ToFile);
                 _allAssemblyDict[_updateOrderList[i]].ABDownloader = abDownloader;
             }
             
@@ -340,8 +334,7 @@ namespace Pal
         {
             foreach (AssemblyAssetbundle assem in _allAssemblyDict.Values)
             {
-                AssetbundleDownloader abDownloader = assem.ABDownloader;
-                Destroy(abDownloader);
+                Destroy(assem.ABDownloader);
                 assem.ABDownloader = null;
             }
 

@@ -20,7 +20,7 @@ namespace Pal
                 return true;
             }
             
-            GameObject uiCam = GameObject.Find("UICamRoot2D");
+            GameObject uiCam = GameObject.Find(LauncherConst.UICamRoot2DName);
             if (uiCam == null)
             {
                 Debug.LogError(" ShowConfirmWindow: Cant find UICamRoot2D!");
@@ -51,7 +51,7 @@ namespace Pal
             _vm = GetComponent<UIViewModel>();
             if (null != _vm)
             {
-                _vm.EventHandle = (IEventAggregator)this;
+                _vm.EventHandle = this;
             }
 
             _confirmMsgContent = transform.Find("Title").GetComponent<UILabel>();

@@ -72,18 +72,13 @@ namespace Pal
         void Start()
         {
              //设定本地存储位置为沙盒
-            _firstConfigLocalPath = CrossPlatformAttribute.BUNDLE_REAL_PATH(false) + LauncherConst.FirstDownloadConfigFile + ".txt";
+            _firstConfigLocalPath = CrossPlatformAttribute.BUNDLE_REAL_PATH(false) + LauncherConst.FirstDownloadConfigFile + LauncherConst.TxtFilePostfix;
 
             if (LauncherConst.UseAssetBundleMode)
             {
                 _abDownloader = gameObject.AddComponent<AssetbundleDownloader>();
 
-                _abDownloader.SetDownloadParams((LauncherConst.FirstDownloadConfigFile),
-                    ABSaveMode.TextContent,
-                    true,
-                    5f
-                    ,null
-                );
+                _abDownloader.SetDownloadParams((LauncherConst.FirstDownloadConfigFile), ABSaveMode.TextContent);
             }
         }
 

@@ -86,7 +86,7 @@ namespace Pal{
 					break;
 			}
 			if(_finishedCurStep) {
-				_curStep = (LauncherStep)((int)_curStep + 1);
+				_curStep++;
 				if(_curStep == LauncherStep.UpdateCSharpCode) {
 					_gameScriptGo = new GameObject(LauncherConst.CSharpLoaderName);
 					UnityEngine.Object.DontDestroyOnLoad(_gameScriptGo);
@@ -119,7 +119,7 @@ namespace Pal{
 		}
 		
 		private bool IsFinishedLauncher() {
-			if((int)_curStep > (int)LauncherStep.FinishAllSteps) {
+			if(_curStep > LauncherStep.FinishAllSteps) {
 				return true;
 			}
 			return false;

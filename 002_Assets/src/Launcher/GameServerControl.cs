@@ -23,7 +23,7 @@ namespace Pal{
 			_serverConfigName = LauncherConst.GameServerConfigName;
 			if(_firstUpdateCtrl.NeedUpdateServerConfig) {
 				_abDownloader = gameObject.AddComponent<AssetbundleDownloader>();
-				_abDownloader.SetDownloadParams(_serverConfigName,ABSaveMode.ToFileText,true,5.0f,null);
+				_abDownloader.SetDownloadParams(_serverConfigName,ABSaveMode.ToFileText);
 			} else {
 				_finished = true;
 			}

@@ -103,10 +103,9 @@ public class UIBookTexture : UIWidget {
 	public Vector3 fingerAmount {
 		get { return mFingerAmount; } 
 		set { 
-			var num = value;
-			if(mFingerAmount != num)
+			if(mFingerAmount != value)
 			{
-				mFingerAmount = num;
+				mFingerAmount = value;
 				mChanged = true; 
 			}
 		}
@@ -234,10 +233,6 @@ public class UIBookTexture : UIWidget {
 
 				shadowWidth /= midAmountCosine;
 
-				//calc percent 
-				float percentMidAmountLength = Mathf.Clamp01(midAmountLength / shadowWidth);
-				float percentHalfMidAmountLength = Mathf.Clamp01(halfMidAmountLength / shadowWidth);
-
 				float v0u0ShadowLength = shadowWidth;
 				float v0u1ShadowLength = shadowWidth;
 
@@ -364,8 +359,8 @@ public class UIBookTexture : UIWidget {
 
 						for (int i = 0; i < 4; ++i)
 						{
-							verts.Add((Vector3)mTempPos[i]);
-							uvs.Add((Vector2)mTempUVs[i]);
+							verts.Add(mTempPos[i]);
+							uvs.Add(mTempUVs[i]);
 							cols.Add(col);
 						}
 						mTempPos[0].x = v.z - midAmountLength;
@@ -408,8 +403,8 @@ public class UIBookTexture : UIWidget {
 
 						for (int i = 0; i < 4; ++i)
 						{
-							verts.Add((Vector3)mTempPos[i]);
-							uvs.Add((Vector2)mTempUVs[i]);
+							verts.Add(mTempPos[i]);
+							uvs.Add(mTempUVs[i]);
 							cols.Add(col);
 						}
 						mTempPos[0].x = v.x + midAmountLength - v0u0ShadowLength;
@@ -434,7 +429,7 @@ public class UIBookTexture : UIWidget {
 
 				for (int j = 0; j < 4; ++j)
 				{
-					verts.Add((Vector3)mTempPos[j]);
+					verts.Add(mTempPos[j]);
 					uvs.Add(mTempUVs[j]);
 					cols.Add(col);
 				}
@@ -483,7 +478,7 @@ public class UIBookTexture : UIWidget {
 
 						for (int i = 0; i < 4; ++i)
 						{
-							verts.Add((Vector3)mTempPos[i]);
+							verts.Add(mTempPos[i]);
 							uvs.Add(mTempUVs[i]);
 							cols.Add(col);
 						}
@@ -528,7 +523,7 @@ public class UIBookTexture : UIWidget {
 
 						for (int i = 0; i < 4; ++i)
 						{
-							verts.Add((Vector3)mTempPos[i]);
+							verts.Add(mTempPos[i]);
 							uvs.Add(mTempUVs[i]);
 							cols.Add(col);
 						}
@@ -574,7 +569,7 @@ public class UIBookTexture : UIWidget {
 
 					for (int i = 0; i < 4; ++i)
 					{
-						verts.Add((Vector3)mTempPos[i]);
+						verts.Add(mTempPos[i]);
 						uvs.Add(mTempUVs[i]);
 						cols.Add(col);
 					}
@@ -619,7 +614,7 @@ public class UIBookTexture : UIWidget {
 
 					for (int i = 0; i < 4; ++i)
 					{
-						verts.Add((Vector3)mTempPos[i]);
+						verts.Add(mTempPos[i]);
 						uvs.Add(mTempUVs[i]);
 						cols.Add(col);
 					}
@@ -645,7 +640,7 @@ public class UIBookTexture : UIWidget {
 				
 				for (int i = 0; i < 4; ++i)
 				{
-					verts.Add((Vector3)mTempPos[i]);
+					verts.Add(mTempPos[i]);
 					uvs.Add(mTempUVs[i]);
 					cols.Add(col);
 				}

@@ -184,7 +184,7 @@ public class UIPageGrid : MonoBehaviour {
 					
 					if (go.GetComponent<UIDragablePageItem>() == null)
 					{
-						UIDragablePageItem dIts = AssemblyType.AddComponentByType(go,"UIDragablePageItem") as UIDragablePageItem;
+						AssemblyType.AddComponentByType(go,"UIDragablePageItem");
 					}
 					UIDisplay content = go.GetComponent<UIDisplay>();
 					if(content!=null)

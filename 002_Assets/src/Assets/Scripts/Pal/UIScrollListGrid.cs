@@ -233,9 +233,6 @@ namespace Pal{
 		public virtual int LoopCount{
 		get{
 				if(loopCount==0&&ItemObj!=null) {
-					Bounds oneCellSize= NGUIMath.CalculateRelativeWidgetBounds(ItemObj.transform);
-					float cellHight=oneCellSize.size.y;
-					
 					if(uiGrid.arrangement==UIGrid.Arrangement.Vertical){
 						loopCount=Mathf.CeilToInt(mPanel.height/uiGrid.cellHeight);
 					}else{

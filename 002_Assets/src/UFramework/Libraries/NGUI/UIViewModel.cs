@@ -25,10 +25,6 @@ public class UIViewModel : MonoBehaviour
 	{
 		if (_registerGameObjDict.ContainsKey(key))
 		{
-			GameObject go = _registerGameObjDict[key];
-
-			Component[] coms=go.GetComponents<Component>();
-
 			return _registerGameObjDict[key];
 		}
 		Debug.LogError(" PalViewModel: register key[" + key + "] is null in _RegisterGameObjDict, please check it.And gameObject's name is "+gameObject.name);

@@ -345,7 +345,7 @@ public class HUDText : MonoBehaviour
 			return;
 		}
 		
-		Entry ent = Create (type) as Entry;
+		Entry ent = Create (type);
 		ent.stay = stayDuration;
 		if (type == 0)
 			ent.label.color = c;
@@ -369,7 +369,7 @@ public class HUDText : MonoBehaviour
 		bool isEntryNumber = false;
 		float val = 0f;
 
-		Entry ent = CreateChatEntry(type) as Entry;
+		Entry ent = CreateChatEntry(type);
 		ent.stay = stayDuration;
 		if (type == 0)
 			ent.label.color = c;

@@ -194,7 +194,6 @@ namespace Pal
                 }
                 else
                 {
-                    var temp = _abWWW.progress;
                     /*downloading time out, try recalc the timeout*/
                     if (_currTimeStamp - _startTimeStamp > _maxTimeOut)
                     {
@@ -328,7 +327,7 @@ namespace Pal
 
                 if (_saveMode == ABSaveMode.ToFile)
                 {
-                    string path = CrossPlatformAttribute.BUNDLE_REAL_PATH() + _abName + (_abName == "assetbundles" ? string.Empty : ".assetbundle");
+                    string path = CrossPlatformAttribute.BUNDLE_REAL_PATH() + _abName + (_abName == "assetbundles" ? string.Empty : LauncherConst.AssetbundlePostfix);
                     FileInfo finfo = new FileInfo(path);
                     finfo.Directory.Create();
                     File.WriteAllBytes(path, data);
