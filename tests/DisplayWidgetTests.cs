@@ -123,6 +123,11 @@ namespace Pal.Tests
 			Assert.Null(scroll.transform.Find("Drop-down List"));
 			Assert.Equal(0, popup.transform.childCount);
 			Assert.Equal("Shield", popup.value);
+
+			// Placed above the button, the list's lowest item is over it, wherever the panel stands.
+			scroll.transform.localPosition = new Vector3(0f, -300f, 0f);
+			popup.position = UIPopupList.Position.Above;
+			Assert.True(Open(popup, scroll.transform)[2].transform.position.y > popup.transform.position.y);
 		}
 
 		[Fact]
@@ -252,13 +257,15 @@ namespace Pal.Tests
 			GameCamera();
 			UIFollowTarget near = Follower(ui, "Near", new Vector3(0f, 5f, 10f));
 			UIFollowTarget far = Follower(ui, "Far", new Vector3(-20f, 0f, 20f));
+			UISprite back = Add<UISprite>(near.gameObject, "Back");
 			UIFollowTarget lost = Add<UIFollowTarget>(ui, "Lost");
 			Frames(3);
 
 			Near(new Vector3(0f, 180f, 0f), near.transform.localPosition);
 			Near(new Vector3(-360f, 0f, 0f), far.transform.localPosition);
 			Assert.True(Shown(near) && Shown(far));
-			Assert.Equal((6, 3), (Depth(near), Depth(far)));
+			Assert.Equal((7, 3), (Depth(near), Depth(far)));
+			Assert.True(back.depth > Depth(far));
 			Assert.True(Logged("Expected to have 'target' set to a valid transform Lost"));
 			Assert.False(lost.enabled);
 		}
@@ -285,6 +292,11 @@ namespace Pal.Tests
 			Frames(2);
 			Assert.True(Shown(near));
 			Near(new Vector3(0f, -180f, 0f), near.transform.localPosition);
+
+			// Back on the screen less than a unit (squared) farther than the other, the far one is still drawn below.
+			far.target.position = new Vector3(0f, -5f, 10.02f);
+			Frames(2);
+			Assert.Equal((7, 3), (Depth(near), Depth(far)));
 		}
 
 		// ---- UIBookTexture ----
@@ -340,6 +352,15 @@ namespace Pal.Tests
 				Assert.Contains(g.uvs[i].x, onFold ? new[] { 0.5f } : new[] { 0f, 1f });
 			}
 			Assert.Equal(4, Enumerable.Range(0, 8).Count(i => g.uvs[i].x == 0.5f));
+
+			// Folded from the bottom left corner, a little and a lot: the shadow's points on the bottom edge take its texture's bottom row.
+			foreach (Vector3 finger in new[] { new Vector3(30f, 40f), new Vector3(60f, 80f) })
+			{
+				page.fingerAmount = finger;
+				EngineLoop.Step();
+				for (int i = 0; i < g.verts.size; i++)
+					if (Mathf.Abs(g.verts[i].y + 50f) < 0.01f) Assert.Equal(0f, g.uvs[i].y);
+			}
 		}
 
 		// ---- StringID, HyperText ----

@@ -47,8 +47,10 @@ namespace Pal.Tests
 			Assert.False(File.Exists(CrossPlatformAttribute.BUNDLE_REAL_PATH() + "lua/missing.assetbundle"));
 		}
 
-		[Fact]
-		public void AConnectionDroppedBeforeTheEndOfTheBundleFails()
+		[Theory]
+		[InlineData("Content-Length: 1000\r\n")]
+		[InlineData("")]
+		public void AConnectionDroppedBeforeTheEndOfTheBundleOrABundleWithoutItsLengthFails(string lengthHeader)
 		{
 			var listener = new TcpListener(IPAddress.Loopback, new Uri(AssetServer.Url).Port);
 			listener.Start();
@@ -59,14 +61,14 @@ namespace Pal.Tests
 					NetworkStream stream = client.GetStream();
 					var request = new StreamReader(stream);
 					while (!string.IsNullOrEmpty(request.ReadLine())) { }
-					stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 1000\r\n\r\nPK"));
+					stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\n" + lengthHeader + "\r\nPK"));
 				}
 			});
 			var downloader = Download("lua/main", ABSaveMode.ToFile);
 			listener.Stop();
 
 			Assert.True(downloader.IsDownloadFailed);
-			Assert.True(Logged("read length error"));
+			Assert.Equal(lengthHeader != "", Logged("read length error"));
 			Assert.False(File.Exists(CrossPlatformAttribute.BUNDLE_REAL_PATH() + "lua/main.assetbundle"));
 		}
 	}

@@ -72,9 +72,18 @@ namespace Pal.Tests
 				File.WriteAllText(config, File.ReadAllText(config).Replace("b1946ac92492d2347c6235b4d2611184", "0c0ffee0000000000000000000000000"));
 				server.Restart();
 
-				Assert.True(RunLauncher());
+				// The progress never runs ahead of the bundles saved.
+				var overshoot = new System.Collections.Generic.List<float>();
+				Assert.True(RunLauncher(() =>
+				{
+					float ratio = 0f;
+					if (GameObject.Find("GameLauncher")?.GetComponent<AssetbundleUpdater>()?.AssetbundleUpdateRatio(out ratio) == true)
+						overshoot.Add(ratio - new[] { "lua/ui.assetbundle", "lua/main.assetbundle" }.Count(f => File.Exists(Saved(f))) / 2f);
+				}));
 				string[] downloads = Log.Where(l => l.Contains("download assetbundle from")).Select(l => l.Split('/').Last()).ToArray();
 				Assert.Equal(new[] { "firstdownloadconfig.assetbundle.", "version.assetbundle.", "assetbundles.", "ui.assetbundle.", "main.assetbundle." }, downloads);
+				Assert.NotEmpty(overshoot);
+				Assert.All(overshoot, o => Assert.True(o <= 0f));
 				Assert.True(Logged(" Find total 3 lua asset bundle."));
 			}
 		}
@@ -106,6 +115,8 @@ namespace Pal.Tests
 		[InlineData("\"config\": \"other\"", false, false, true, false)]
 		[InlineData("\"VersionNo\": \"0.5.9.0\"", true, true, true, true)]
 		[InlineData("\"VersionNo\": \"0.6.1.0\"", false, false, false, false)]
+		[InlineData("\"VersionNo\": \"1.0.0.0\"", false, false, false, false)]
+		[InlineData("\"palmain\"", true, true, true, true)]
 		public void FirstConfigDecidesWhatToUpdate(string localChange, bool assembly, bool gameAB, bool serverConfig, bool apk)
 		{
 			using (var server = new AssetServer())
@@ -135,6 +146,8 @@ namespace Pal.Tests
 			Assert.Equal(0, VersionControlElement.CreateVersionControlElement("ui$ui/a$201612010000$1$1").FileSize);
 			Assert.Null(VersionControlElement.CreateVersionControlElement(""));
 			Assert.Null(VersionControlElement.CreateVersionControlElement("no separator"));
+			Assert.Null(VersionControlElement.CreateVersionControlElement("ui$ui/a$201612010000"));
+			Assert.Null(VersionControlElement.CreateMD5Element("g$assets/a.png"));
 			Assert.Equal("g$assets/a.png$abc", VersionControlElement.CreateMD5Element("g$assets/a.png$abc").MD5Content);
 		}
 

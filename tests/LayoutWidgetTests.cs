@@ -179,6 +179,13 @@ namespace Pal.Tests
 			Assert.Equal(Data(10), Shown(frame._CenterPage));
 			Assert.False(frame._PageMinus.gameObject.activeSelf);
 			Assert.True(frame._PageAdd.gameObject.activeSelf);
+
+			// A second press while the first flip still moves waits for it to end, then flips again.
+			frame.PagePlus();
+			Frames(3);
+			frame.PagePlus();
+			Frames(60);
+			Assert.Equal(new[] { 1, 2, 1, 0, 1, 2 }, changed);
 		}
 
 		[Theory]
@@ -211,7 +218,7 @@ namespace Pal.Tests
 		}
 
 		// A looping list as the game has it: a clipped vertical scroll view showing four rows, a grid and an item template.
-		static UIScrollListGrid LoopingList(int count, int perLine = 0)
+		static UIScrollListGrid LoopingList(int count, int perLine = 0, UIGrid.Arrangement arrangement = UIGrid.Arrangement.Vertical)
 		{
 			GameObject view = Node("ScrollView", null, typeof(UIPanel), typeof(UIScrollList));
 			var panel = view.GetComponent<UIPanel>();
@@ -219,7 +226,7 @@ namespace Pal.Tests
 			panel.baseClipRegion = new Vector4(0f, 0f, 300f, 400f);
 			view.GetComponent<UIScrollList>().movement = UIScrollView.Movement.Vertical;
 			var grid = Node("Grid", view, typeof(UIScrollListGrid)).GetComponent<UIGrid>();
-			grid.arrangement = UIGrid.Arrangement.Vertical;
+			grid.arrangement = arrangement;
 			grid.cellWidth = 300f; grid.cellHeight = 100f;
 			grid.maxPerLine = perLine;
 			GameObject item = Node("Item", view, typeof(UIDisplay), typeof(UIDragScrollView));
@@ -295,6 +302,13 @@ namespace Pal.Tests
 			list = grid.GetComponentInParent<UIScrollList>();
 			list.MoveRelative(4);
 			Assert.Equal(Vector3.zero, list.transform.localPosition);
+
+			// Laid out in a row, a column fills the view's width: the list goes on to the last one.
+			EngineLoop.Reset();
+			grid = LoopingList(100, 0, UIGrid.Arrangement.Horizontal);
+			list = grid.GetComponentInParent<UIScrollList>();
+			list.MoveRelative(99);
+			Assert.Equal(29700f, list.transform.localPosition.x);
 		}
 
 		[Fact]
@@ -407,6 +421,11 @@ namespace Pal.Tests
 			panel.mScaleType = UIScaleScrollPanel.ScaleType.Shrink;
 			panel.Reposition();
 			Assert.Equal(new[] { 1.5f, 1.5f, 1.5f, 1f, 1.5f }, Scale());
+
+			// A reset panel has nothing to lay out until new items are added.
+			panel.Reset();
+			panel.Reposition();
+			panel.TweenItem();
 		}
 	}
 }

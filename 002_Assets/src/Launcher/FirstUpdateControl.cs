@@ -101,6 +101,8 @@ namespace Pal
                 {
                     string oldConfigJson = File.ReadAllText(_firstConfigLocalPath);
                     _oldConfig = new FirstConfigInfo(oldConfigJson);
+                    if (_oldConfig.AssemblyMD5Dict == null || _oldConfig.ControlFileMD5Dict == null || _oldConfig.GameConfigDict == null)
+                        _oldConfig = null;      //-----a broken local config is as none: everything is updated.
                 }
 
                 RefreshUpdateAB();
@@ -183,6 +185,8 @@ namespace Pal
                             ForceUpdateAll();
                             break;
                         }
+                        if (toNo < fromNo)
+                            break;
                     }
                 }
 

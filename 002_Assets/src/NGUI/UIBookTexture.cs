@@ -417,13 +417,13 @@ public class UIBookTexture : UIWidget {
 						mTempPos[3].y = v.w;
 
 						mTempUVs[0].x = 1f;
-						mTempUVs[0].y = 1f;
+						mTempUVs[0].y = 0f;
 						mTempUVs[1].x = 0.5f;
-						mTempUVs[1].y = 1f;
+						mTempUVs[1].y = 0f;
 						mTempUVs[2].x = 0.5f;
-						mTempUVs[2].y = 0f;
+						mTempUVs[2].y = 1f;
 						mTempUVs[3].x = 1f;
-						mTempUVs[3].y = 0f;
+						mTempUVs[3].y = 1f;
 					}
 				}
 
@@ -629,13 +629,13 @@ public class UIBookTexture : UIWidget {
 					mTempPos[3].y = v.y + midHeightSine - twiceMidHeightSine;
 
 					mTempUVs[0].x = 1f;
-					mTempUVs[0].y = 1f;
+					mTempUVs[0].y = 0f;
 					mTempUVs[1].x = 0.5f;
-					mTempUVs[1].y = 1f;
+					mTempUVs[1].y = 0f;
 					mTempUVs[2].x = 0.5f;
-					mTempUVs[2].y = 0f;
+					mTempUVs[2].y = 1f;
 					mTempUVs[3].x = 1f;
-					mTempUVs[3].y = 0f;
+					mTempUVs[3].y = 1f;
 				}
 				
 				for (int i = 0; i < 4; ++i)

@@ -178,7 +178,7 @@ namespace Pal
             string[] separator = {ConnectorChar};
             var splitSignArray = content.Split(separator, System.StringSplitOptions.None);
             VersionControlElement element = null;
-            if (splitSignArray != null && splitSignArray.Length > 1)
+            if (splitSignArray != null && splitSignArray.Length > 2)
             {
                 element = new VersionControlElement();
                 element.GUID = splitSignArray[0];
@@ -202,7 +202,7 @@ namespace Pal
             string[] separator = {ConnectorChar};
             var splitSignArray = content.Split(separator, System.StringSplitOptions.None);
             VersionControlElement element = null;
-            if (splitSignArray != null && splitSignArray.Length > 1)
+            if (splitSignArray != null && splitSignArray.Length > 4)
             {
                 element = new VersionControlElement();
                 element.GUID = splitSignArray[0];

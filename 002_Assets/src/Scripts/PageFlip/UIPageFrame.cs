@@ -292,8 +292,9 @@ public class UIPageFrame : MonoBehaviour {
 	
 	private IEnumerator PageFlipping(Page pageDir)
 	{
-		if (this.pageUtil.MoveTotal != 0) //上一次的滑动还没结束
+		while (this.pageUtil.MoveTotal != 0) //上一次的滑动还没结束
 		{
+			OnPress(false);     //-----a flip stopped while pressed is let go, so it settles.
 			yield return null;
 		}
 

@@ -60,6 +60,7 @@ namespace Pal {
 				}
 			}
 			childrenItem.Clear();
+			cellCount=childrenItem.Count;
 		}
 		public virtual void AddContent(UIScaleScrollItem item){
 			item.transform.parent=transform;

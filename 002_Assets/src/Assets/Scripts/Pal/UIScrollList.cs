@@ -67,7 +67,7 @@ namespace Pal{
 				float offsets=index>count-lineCountPerView?count-lineCountPerView:index;
 				moveVector=new Vector3(0,offsets*listGrid.cellHeight,0);
 			}else{
-				lineCountPerView=GetComponent<UIPanel>().GetViewSize().y/listGrid.cellWidth;
+				lineCountPerView=GetComponent<UIPanel>().GetViewSize().x/listGrid.cellWidth;
 				int count=listGrid.ItemCount;
 				if(listGrid.ItemLineCount<lineCountPerView){
 					return ;

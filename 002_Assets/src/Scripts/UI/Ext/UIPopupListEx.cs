@@ -618,7 +618,7 @@ public class UIPopupListEx : UIPopupList
 				AnimateScale(mBackgroundEx, placeAbove, bottom);
 			}
 
-			if (placeAbove) t.localPosition = new Vector3(bounds.min.x, bounds.max.y - bottomY - bgPadding.y, bounds.min.z);
+			if (placeAbove) t.position = myTrans.parent.TransformPoint(new Vector3(bounds.min.x, bounds.max.y - bottomY - bgPadding.y, bounds.min.z));
 		}
 		else
 		{

@@ -206,7 +206,7 @@ public class UIFollowTarget : MonoBehaviour
 		if (!mIsVisible||!enabled)return;
 		for (int i = 0, imax = widgetDepth.Count; i < imax; ++i)
 		{
-			widgetDepth[i].SetRelativeNewDepth(_mSortIndex * maxDepth);
+			widgetDepth[i].SetRelativeNewDepth(_mSortIndex * (maxDepth + 1));
 		}
 	}
 	/// <summary>
@@ -243,7 +243,7 @@ public class UIFollowTarget : MonoBehaviour
 
 	static public int Compare (UIFollowTarget x, UIFollowTarget y)
 	{
-		if (x.CompareInt == y.CompareInt && x.CompareInt > 0) return Mathf.FloorToInt(y.distance-x.distance);
+		if (x.CompareInt == y.CompareInt && x.CompareInt > 0) return y.distance.CompareTo(x.distance);
 		return x.CompareInt - y.CompareInt;
 	}
 	public int _mSortIndex = 0;

@@ -239,6 +239,7 @@ namespace Pal
                         _abContent = abText.text;
                         Debug.Log(" is TextAsset: " + _abContent);
                     }
+                    _abWWW.assetBundle.Unload(true);
                     string path = CrossPlatformAttribute.BUNDLE_REAL_PATH() + _abName + LauncherConst.TxtFilePostfix;
                     FileInfo finfo = new FileInfo(path);
                     finfo.Directory.Create();
@@ -252,6 +253,7 @@ namespace Pal
                         _abContent = abText.text;
                         Debug.Log(" is TextAsset: " + abText.text);
                     }
+                    _abWWW.assetBundle.Unload(true);
                 }
                 else if (_saveMode == ABSaveMode.InMemory)
                 {
@@ -318,8 +320,11 @@ namespace Pal
                 Debug.LogError("DownloadWithHttpWebRequestMode error! download url is :" + _downloadUrl);
                 yield break;
             }
-            byte[] data = new byte[length];
-            ReadDataFormStream(oStream, data);
+            byte[] data = new byte[Mathf.Max(length, 0)];
+            if (length < 0)
+                _currState = DownloadState.Failed;     //-----no Content-Length, so the end of the bundle can't be told.
+            else
+                ReadDataFormStream(oStream, data);
             if (_currState == DownloadState.Success)
             {
                 oStream.Close();

@@ -179,6 +179,7 @@ namespace Pal
                 ChangeState(ABUpdateState.Failed);
             if (!abDownloader.IsDownloadOK) return;
             if (!_abDownloaderList[1].IsDownloadOK) return;     //-----wait for manifest download ok.
+            _abDownloaderList.RemoveAt(1);      //-----the manifest is saved, the bundle downloaders follow the version file's.
             _versionAB = abDownloader.ABInMemory;
             _versionABBytes = new byte[abDownloader.ABInWWW.bytes.Length];
             System.Array.Copy(abDownloader.ABInWWW.bytes, _versionABBytes, _versionABBytes.Length);
